@@ -19,8 +19,9 @@ JsonObject Add(string collection, JsonObject record)
 {
     var id = Guid.NewGuid().ToString("N");
     record["entity_id"] = id;
-    record["create_time"] = Now();
-    record["last_update_time"] = record["create_time"].DeepClone();
+    var now = Now();
+    record["create_time"] = now;
+    record["last_update_time"] = now;
     if (collection is "build" or "block" or "file")
         record["status"] = "CREATED";
     records[collection][id] = record;
@@ -29,6 +30,9 @@ JsonObject Add(string collection, JsonObject record)
 
 IResult Answer(JsonNode node) =>
     node == null ? Results.NotFound() : Results.Content(node.ToJsonString(), "application/json");
+
+IResult Items(IEnumerable<JsonObject> found) =>
+    Answer(new JsonObject { ["items"] = new JsonArray(found.Select(r => r.DeepClone()).ToArray()) });
 
 async Task<byte[]> Read(HttpRequest request)
 {
@@ -93,7 +97,7 @@ app.MapDelete("/{collection}/{id}", (string collection, string id) =>
 app.MapGet("/app/_all", () =>
 {
     lock (gate)
-        return Answer(new JsonObject { ["items"] = new JsonArray(records["app"].Values.Select(r => r.DeepClone()).ToArray()) });
+        return Items(records["app"].Values);
 });
 
 foreach (var (path, collection, field) in new[]
@@ -106,12 +110,7 @@ foreach (var (path, collection, field) in new[]
     app.MapPost(path, (JsonObject query) =>
     {
         lock (gate)
-        {
-            var found = records[collection].Values
-                .Where(r => r[field]?.ToString() == query[field]?.ToString())
-                .Select(r => r.DeepClone());
-            return Answer(new JsonObject { ["items"] = new JsonArray(found.ToArray()) });
-        }
+            return Items(records[collection].Values.Where(r => r[field]?.ToString() == query[field]?.ToString()));
     });
 }
 
