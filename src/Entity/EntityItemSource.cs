@@ -107,12 +107,12 @@ namespace MewCommon.Entity
         /// </summary>
         public static ItemSourceData[] ToItemSourceDataArray(ItemSource[] itemSources)
         {
-            var foo = new ItemSourceData[itemSources.Length];
+            var itemSourceDataArray = new ItemSourceData[itemSources.Length];
             for (int i = 0; i < itemSources.Length; i++)
             {
-                foo[i] = ToItemSourceData(itemSources[i]);
+                itemSourceDataArray[i] = ToItemSourceData(itemSources[i]);
             }
-            return foo;
+            return itemSourceDataArray;
         }
     }
 
